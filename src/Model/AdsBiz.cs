@@ -1,0 +1,45 @@
+namespace BralaVex.Model
+{
+    /// <summary>
+    /// Business data shown in an advertisement; Point is singular here, unlike Points elsewhere.
+    /// </summary>
+    public class AdsBiz 
+    {
+        public int Advertisement_ID { get; set; }
+
+        public string Name { get; set; }
+
+       
+        public string Name_Myanmar { get; set; }
+
+      
+        public string Name_Myanmar3 { get; set; }
+
+       
+        public string Phones { get; set; }
+
+      
+        public string Address { get; set; }
+
+       
+        public string Emails { get; set; }
+
+      
+        public string Township_ID { get; set; }
+
+      
+        public string Township { get; set; }
+
+       
+        public decimal Point { get; set; }
+
+   
+        public string Website { get; set; }
+
+       
+        public string Logo { get; set; }
+
+       
+        public string PackageInfo { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace BralaVex.Model
+{
+    /// <summary>
+    /// Text for the alert shown when the network is unavailable.
+    /// </summary>
+    class ConnectionModel
+    {
+        public static string Title = "Information";
+        public static string Message = "Network is unavailable.\n Please check your internet connection.";
+        public static string Cancel = "OK";
+
+    }
+}

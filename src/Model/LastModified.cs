@@ -1,0 +1,6 @@
+namespace BralaVex.Model
+{
+    class LastModified
+    {
+    }
+}

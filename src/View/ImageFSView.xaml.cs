@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+
+using Xamarin.Forms;
+using BralaVex.Model;
+
+namespace BralaVex.View
+{
+    public partial class ImageFSView : ContentPage
+    {
+        /// <summary>
+        /// Full-screen viewer: sPhoto fills the top three quarters of the screen, and every photo
+        /// in phoList with a non-null src becomes a tappable thumbnail in the bottom quarter.
+        /// </summary>
+        public ImageFSView (Photo sPhoto, List<Photo> phoList)
+        {
+        	InitializeComponent ();
+            double dh=App.DisplayScreenHeight;
+            
+            // Main image and thumbnail strip split the screen height 75/25, e.g. a height of 800
+            // gives 600 and 200.
+            bImg.HeightRequest = dh * 0.75;
+            bImg.Aspect = Aspect.AspectFit;
+            // sPhoto.src must be a non-null absolute URI once trimmed, or the constructor throws
+            // before the page is shown.
+            bImg.Source = new UriImageSource
+            {
+                Uri = new Uri(sPhoto.src.Trim()),
+                CachingEnabled = true,
+                CacheValidity = new TimeSpan(5, 0, 0, 0)
+            };
+            slImage.HeightRequest = dh * 0.25;
+            if(phoList != null)
+            {
+                foreach (Photo p in phoList)
+                {
+                    // Photos without a src are skipped so a missing link does not throw on Trim.
+                    if (p.src != null)
+                    {
+                        var grid = new Image();
+                        grid.Source = new UriImageSource
+                        {
+                            Uri = new Uri(p.src.Trim()),
+                            CachingEnabled = true,
+                            CacheValidity = new TimeSpan(5, 0, 0, 0)
+                        };
+                        var tapGestureRecognizer = new TapGestureRecognizer();
+                        // Each handler captures its own p, so tapping a thumbnail shows that photo
+                        // in the main image.
+                        tapGestureRecognizer.Tapped += (sender, e) =>
+                        {
+                            bImg.Source = new UriImageSource
+                            {
+                                Uri = new Uri(p.src.Trim()),
+                                CachingEnabled = true,
+                                CacheValidity = new TimeSpan(5, 0, 0, 0)
+                            };
+                        };
+                        grid.VerticalOptions = LayoutOptions.FillAndExpand;
+                        grid.GestureRecognizers.Add(tapGestureRecognizer);
+                        // Every thumbnail is wrapped in its own zoom container, the same as the
+                        // main image.
+                        var pin = new PinchToZoomContainer { Content = grid };
+                        slImage.Children.Add(pin);
+                    }
+                }
+            }
+        }
+    }
+}
