@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using BralaVex.Configurations;
 
 namespace BralaVex.View
 {

@@ -1,7 +1,5 @@
-using BralaVex.Core;
 using BralaVex.Model;
 using BralaVex.Repositories;
-using BralaVex.Service;
 using Plugin.Share;
 using Plugin.Share.Abstractions;
 using System;
