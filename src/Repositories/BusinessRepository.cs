@@ -325,8 +325,7 @@ namespace BralaVex.Repositories
 
                 if (!string.IsNullOrEmpty(name))
                 {
-                    // Quotes are doubled here and doubled again in GetBusinessFromNewAPI, so one
-                    // quote in the input reaches the service as four.
+                    // Quotes are doubled here, once, as the service takes them into SQL.
                     if (name.Contains("'"))
                     {
                         name = name.Replace("'", "''");
@@ -363,17 +362,6 @@ namespace BralaVex.Repositories
             try
             {
 				HttpClient httpClient = CreateHttpClient();
-                if (!string.IsNullOrEmpty(bizName))
-                {
-                    if (bizName.Contains("'"))
-                    {
-                        bizName = bizName.Replace("'", "''");
-                    }
-                    if (bizName.Contains("’"))
-                    {
-                        bizName = bizName.Replace("’", "''");
-                    }
-                }
 				// A category or township of "0" is sent as empty, the same as no filter; brandName
 				// fills the RegionID slot.
 				string content = await httpClient.GetStringAsync(string.Format(NewUrl, (string.IsNullOrEmpty(bizName) ? "" : Uri.EscapeDataString(bizName)), (string.IsNullOrEmpty(catID) ? "" : catID == "0" ? "" : Uri.EscapeDataString(catID)), (string.IsNullOrEmpty(tspID) ? "" : tspID == "0" ? "" : Uri.EscapeDataString(tspID)), (string.IsNullOrEmpty(brandName) ? "" : Uri.EscapeDataString(brandName)), skipCount.ToString(), takeCount.ToString()));

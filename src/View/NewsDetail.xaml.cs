@@ -54,6 +54,8 @@ namespace BralaVex.View
                     foreach (var n in news)
                     {
                         this.Title = n.item_title;
+                        // The category button reads cat_name and cat_id from the item.
+                        BindingContext = n;
                         // Parsing uses the current culture, and a value it cannot read throws
                         // here.
                         DateTime datetime = Convert.ToDateTime(n.created.ToString());

@@ -38,11 +38,11 @@ namespace BralaVex.View
             {
                 Title = catName;
             }
+            InitializeComponent();
             BindSearchList();
             // The binding context is replaced with the result collection, so XAML bindings resolve
             // against the list, not the page.
             BindingContext = lstBusiness;
-            InitializeComponent();
             FASCall.Track_App_Page("SearchBy " + (name == null ? "" : "_" + name) + (catName == null ? "" : "_" + catName) + (tspName == null ? "" : "_" + tspName));
 
             businessList.ItemAppearing += (sender, e) =>

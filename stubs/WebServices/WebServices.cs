@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Http.Features;
 using Microsoft.Extensions.Logging;
 
 namespace WebServices
@@ -43,7 +44,9 @@ namespace WebServices
         static async Task Answer(HttpContext context)
         {
             var request = context.Request;
-            string[] path = request.Path.Value.Trim('/').Split('/');
+            // Split before unescaping, so that an escaped slash stays inside its segment.
+            string target = new Uri(new Uri("http://" + request.Host), context.Features.Get<IHttpRequestFeature>().RawTarget).AbsolutePath;
+            string[] path = target.Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
             JsonNode answer = Route(request.Host.Host.ToLowerInvariant(), path, request.Query);
             if (answer == null)
             {
@@ -94,7 +97,7 @@ namespace WebServices
         /// <summary>
         /// Businesses by name (English or Myanmar, any case; quotes arrive doubled), category,
         /// township and region, an empty or blank value filtering nothing; by Points descending
-        /// then Name.
+        /// then Name, all of them unless a count is given.
         /// </summary>
         static IEnumerable<JsonObject> Search(string name, string catID, string tspID, string regionID, string skip, string take)
         {
@@ -105,7 +108,7 @@ namespace WebServices
                 .Where(b => Blank(tspID) || Same((string)b["Township_ID"], tspID))
                 .Where(b => Blank(regionID) || Same((string)TownshipOf(b)["Division_ID"], regionID))
                 .OrderByDescending(b => (decimal)b["Points"]).ThenBy(b => (string)b["Name"], StringComparer.Ordinal)
-                .Skip(Number(skip)).Take(Number(take));
+                .Skip(Number(skip)).Take(take == null ? int.MaxValue : Number(take));
         }
 
         /// <summary>
