@@ -251,7 +251,11 @@ namespace Phone
                 case Button button:
                     return Act(_ => ((IButtonController)button).SendClicked()) + "button: " + button.Text;
                 case Picker picker:
-                    return Act(c => picker.SelectedIndex = int.Parse(c.Substring(5))) + "picker " + picker.Title + ": " +
+                    return Act(c =>
+                    {
+                        if (c.StartsWith("pick") && int.TryParse(c.Substring(5), out int index))
+                            picker.SelectedIndex = index;
+                    }) + "picker " + picker.Title + ": " +
                         string.Join(" / ", picker.Items.Select((item, i) => i + "=" + item + (i == picker.SelectedIndex ? " *" : "")));
                 case ActivityIndicator indicator:
                     return indicator.IsRunning ? "(loading…)" : null;
@@ -279,8 +283,11 @@ namespace Phone
                 return "";
             return Act(c =>
             {
-                if (c.StartsWith("pinch") && pinchView != null)
-                    Pinch(pinchView, double.Parse(c.Substring(6), System.Globalization.CultureInfo.InvariantCulture));
+                if (c.StartsWith("pinch"))
+                {
+                    if (pinchView != null && double.TryParse(c.Substring(6), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double scale))
+                        Pinch(pinchView, scale);
+                }
                 else
                     taps.ForEach(t => t.SendTapped(view));
             });
