@@ -69,9 +69,9 @@ namespace BralaVex.View
                         // Relative image paths in the article body are rewritten to absolute
                         // portal URLs, so they load regardless of the page's base URL.
                         fulltext = fulltext.Replace("src=\"media/", "src=\"https://www.newsportal.example/media/");
-                        // Every anchor href gets the portal prefix, turning relative article links
-                        // into absolute ones.
-                        fulltext = fulltext.Replace("a href=\"", "a href=\"https://www.newsportal.example/");
+                        // Relative anchor hrefs get the portal prefix, turning article links into
+                        // absolute ones; hrefs with a scheme, such as tel:, stay as they are.
+                        fulltext = System.Text.RegularExpressions.Regex.Replace(fulltext, "a href=\"(?![a-z]+:)", "a href=\"https://www.newsportal.example/");
 
                         HtmlWebViewSource htmlSource = new HtmlWebViewSource();
                         htmlSource.Html =

@@ -336,10 +336,12 @@ namespace BralaVex.Tests
             Assert.Contains("image: http://www.newsportal.example/images/12.jpg", Screen);
             Assert.Contains("  Technology news 12\n  2026-Nov-12 09:12 AM\n  Article 12 text.\n  Hotline: 09 450 0012\n  120 Views", Screen);
             Assert.Contains("opened: tel:09-450-0012", Tap("link: 09 450 0012"));
+            Run("back");
+            Assert.Contains("link: more -> https://www.newsportal.example/index.php/business/3", Tap("row: Business news 3"));
 
             Screen = phone.Do(() => phone.App.MainPage.Navigation.PushAsync(new NewsDetail("999")));
             Assert.Contains("alert: Can't get Data !: Please check back later. [OK]", Screen);
-            Assert.Contains("== Technology news 12 ==", Screen);
+            Assert.Contains("== Business news 3 ==", Screen);
         }
 
         [Fact]
