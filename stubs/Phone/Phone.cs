@@ -2,7 +2,6 @@
 // on top as text and carries out the typed commands on it. A plain stand-in for a device and its
 // renderer.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -74,7 +73,8 @@ namespace Phone
                 case "online":
                     return Do(() => CrossConnectivity.Current.IsConnected = command == "online");
                 case "wait":
-                    return Do(() => { }, double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                    double.TryParse(words.Length > 1 ? words[1] : "1", System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double seconds);
+                    return Do(() => { }, Math.Max(seconds, 0.1));
                 case "show":
                     return Do(() => { });
                 case "back":
