@@ -110,7 +110,8 @@ namespace Phone
         public string Do(Action action, double seconds = 0)
         {
             loop.Post(_ => action(), null);
-            loop.Pump(TimeSpan.FromSeconds(seconds > 0 ? seconds : 15), Render, seconds <= 0);
+            loop.Pump(TimeSpan.FromSeconds(seconds > 0 ? seconds : 15), Show, seconds <= 0);
+            Render();
             Print(screen.ToString());
             lock (output)
             {
@@ -134,11 +135,10 @@ namespace Phone
 
         #region Rendering
         /// <summary>
-        /// The renderer's part: the pages and views on screen become platform-enabled, the page
-        /// on top gets Appearing and the one it replaced Disappearing, and the screen is written
-        /// anew with a number for each thing a user can act on.
+        /// The renderer's part while the app runs: the pages and views on screen become
+        /// platform-enabled, the page on top gets Appearing and the one it replaced Disappearing.
         /// </summary>
-        void Render()
+        void Show()
         {
             if (App?.MainPage == null)
                 return;
@@ -152,6 +152,16 @@ namespace Phone
                 App.MainPage.SendAppearing();
                 leaf.SendAppearing();
             }
+        }
+
+        /// <summary>
+        /// Lays the page on top out and writes the screen anew, with a number for each thing a
+        /// user can act on.
+        /// </summary>
+        void Render()
+        {
+            Show();
+            Page top = App.MainPage.Navigation.ModalStack.LastOrDefault() ?? App.MainPage;
             top.Layout(new Rectangle(0, 0, ScreenWidth, ScreenHeight));
             screen = new StringBuilder();
             actions.Clear();
