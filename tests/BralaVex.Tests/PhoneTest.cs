@@ -38,10 +38,15 @@ namespace BralaVex.Tests
         protected int Number(string text, string line = null)
         {
             string page = Screen.Substring(Screen.LastIndexOf("-----", StringComparison.Ordinal));
-            string where = line == null ? page : page.Split('\n').First(l => l.Contains(line));
+            string where = line == null ? page : LineWith(line, page);
             var match = Regex.Matches(where, @"\[(\d+)\] ((?:(?!\[\d+\])[^\n])*)").First(m => m.Groups[2].Value.StartsWith(text));
             return int.Parse(match.Groups[1].Value);
         }
+
+        /// <summary>
+        /// The first line on screen (or in text) that holds part.
+        /// </summary>
+        protected string LineWith(string part, string text = null) => (text ?? Screen).Split('\n').First(l => l.Contains(part));
 
         /// <summary>
         /// The rows on screen.

@@ -58,11 +58,11 @@ namespace BralaVex.Tests
             Tap("group: Food & Drink");
 
             Tap("image: star_outline.png", "Cafes");
-            Assert.Contains("image: star_selected.png", Screen.Split('\n').First(l => l.Contains("Cafes")));
+            Assert.Contains("image: star_selected.png", LineWith("Cafes"));
             Assert.Equal(1, Stored<Categories>("SELECT * FROM Categories WHERE Name = 'Cafes'").Is_Favourite);
 
             Tap("image: star_selected.png", "Cafes");
-            Assert.Contains("image: star_outline.png", Screen.Split('\n').First(l => l.Contains("Cafes")));
+            Assert.Contains("image: star_outline.png", LineWith("Cafes"));
             Assert.Equal(0, Stored<Categories>("SELECT * FROM Categories WHERE Name = 'Cafes'").Is_Favourite);
         }
 
@@ -113,7 +113,7 @@ namespace BralaVex.Tests
 
             OpenRestaurants();
             AssertGoldenBowlRowContacts();
-            Assert.Equal(new[] { "call_now.png" }, Screen.Split('\n').First(l => l.Contains("Nagar Dumpling")).Split("image: ").Skip(2).Select(i => i.Trim(' ', '|')));
+            Assert.Equal(new[] { "call_now.png" }, LineWith("Nagar Dumpling").Split("image: ").Skip(2).Select(i => i.Trim(' ', '|')));
         }
 
         void AssertGoldenBowlRowContacts()
@@ -201,7 +201,7 @@ namespace BralaVex.Tests
             Assert.Contains("photo/5-1.jpg", images[1]);
 
             Tap("image: http://img.bizlisting.example/photo/5-3.jpg");
-            Assert.EndsWith("image: http://img.bizlisting.example/photo/5-3.jpg", Screen.Split('\n').First(l => l.Contains("image: ")));
+            Assert.EndsWith("image: http://img.bizlisting.example/photo/5-3.jpg", LineWith("image: "));
 
             Run("pinch " + Number("image: http://img.bizlisting.example/photo/5-3.jpg") + " 2");
             Assert.Contains("photo/5-3.jpg (zoom x2)", Screen);
