@@ -66,7 +66,12 @@ namespace WebServices
             {
                 case "api.bizlisting.example":
                     if (api && path.Length == 2 && path[1] == "search")
-                        return Array(Search(query["bizname"], query["CatID"], query["TspID"], query["RegionID"], query["skipCount"], query["takeCount"]).Select(ApiShape));
+                    {
+                        // GetSearchResultAsync sends query, category_unique_id and page (from 0, of 20).
+                        string page = query.ContainsKey("skipCount") ? null : (string)query["page"];
+                        return Array(Search((string)query["bizname"] ?? query["query"], (string)query["CatID"] ?? query["category_unique_id"], query["TspID"], query["RegionID"],
+                            page == null ? query["skipCount"] : (Number(page) * 20).ToString(), page == null ? query["takeCount"] : "20").Select(ApiShape));
+                    }
                     if (api && path.Length == 2 && path[1] == "Township")
                         return Array(Townships(query["Name"], query["regionID"]));
                     if (keyed && rest.Length == 6)

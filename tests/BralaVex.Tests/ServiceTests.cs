@@ -130,8 +130,10 @@ namespace BralaVex.Tests
             string version = await APIServiceRepository.basicAuthTask("tea", "1", "x", "http://api.directory.example/api/keyID=K/version");
             Assert.Equal("{\"Version\":\"2.1.0\"}", version);
 
-            string search = await new APIServiceRepository().GetSearchResultAsync("tea", "1", "x", "http://api.bizlisting.example/api/");
-            Assert.Contains("\"Name\":\"Golden Bowl\"", search);
+            string search = await new APIServiceRepository().GetSearchResultAsync("noodle", "0", "", "http://api.bizlisting.example/api/");
+            Assert.Contains("\"Name\":\"Shan Noodle House\"", search);
+            Assert.DoesNotContain("\"Name\":\"Ruby Dim Sum\"", search);
+            Assert.Equal("[]", await new APIServiceRepository().GetSearchResultAsync("tea", "0", "x", "http://api.bizlisting.example/api/"));
 
             var list = new List<BusinessesDTO> { new BusinessesDTO { Name = "kept" } };
             var flat = (await new BusinessRepository().GetBusinessFromAPI(list, Restaurants, "", "golden", 0, 0, 20)).ToList();
