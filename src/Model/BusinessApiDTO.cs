@@ -43,13 +43,13 @@ namespace BralaVex.Model
         public string FullAddress { get; set; }
        
         /// <summary>
-        /// Returns the first logo's src, or the bundled default image when no logo list is present.
+        /// Returns the first logo's src, or the bundled default image when the logo list is missing
+        /// or empty.
         /// </summary>
         public string IsDefaultLogoVisible
         {
             get {
-                // An empty but non-null list throws here, since only null is checked.
-                if (Logo != null) {
+                if (Logo != null && Logo.Count > 0) {
                     return Logo[0].src;
                 } else {
                     return "guide_logo.jpg";
@@ -68,8 +68,8 @@ namespace BralaVex.Model
         {
             get
             {
-                if (Website != null) {
-                    if (Website[0].URL.Length > 0)
+                if (Website != null && Website.Count > 0) {
+                    if (!string.IsNullOrEmpty(Website[0].URL))
                     {
                         return "True";
                     }
@@ -89,10 +89,10 @@ namespace BralaVex.Model
         public string IsFacebookVisible
         {
             get {
-                if (SocialProfile != null) {
+                if (SocialProfile != null && SocialProfile.Count > 0) {
                     // Only the first social profile is checked, by a case-insensitive search for
-                    // "FACEBOOK".
-                    if (SocialProfile[0].URL.ToUpper().Contains("FACEBOOK"))
+                    // "FACEBOOK"; one without a URL is not shown.
+                    if (SocialProfile[0].URL != null && SocialProfile[0].URL.ToUpper().Contains("FACEBOOK"))
                      {
                         return "True";
                     }

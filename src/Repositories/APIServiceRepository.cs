@@ -84,15 +84,15 @@ namespace BralaVex.Repositories
 
 
         /// <summary>
-        /// The relative request URL is resolved against apiUrl; the values are concatenated without
-        /// escaping.
+        /// The relative request URL is resolved against apiUrl; the search text is escaped, so it
+        /// cannot add or override parameters.
         /// </summary>
         public async Task<string> GetSearchResultAsync(string query, string page, string category_unique_id, string apiUrl)
         {
             var httpClient = CreateHttpClient();
             httpClient.BaseAddress = new Uri(apiUrl);
        
-            HttpResponseMessage responseMessage = await httpClient.GetAsync( "search?query=" + query + "&page=" + page + "&category_unique_id=" + category_unique_id);
+            HttpResponseMessage responseMessage = await httpClient.GetAsync( "search?query=" + Uri.EscapeDataString(query ?? "") + "&page=" + page + "&category_unique_id=" + category_unique_id);
              if (responseMessage.IsSuccessStatusCode)
              {
 

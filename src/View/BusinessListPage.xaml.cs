@@ -26,9 +26,8 @@ namespace BralaVex.View
         {
             InitializeComponent();
             FASCall.Track_App_Page(categoryName + "Page");
-            // Checking for "ALL CATEGORIES" first calls ToUpper, which throws on a null name
-            // before the empty check runs.
-            if (categoryName.ToUpper().Equals("ALL CATEGORIES") || string.IsNullOrEmpty(categoryName))
+            // A null or empty name is checked before ToUpper, which would throw on null.
+            if (string.IsNullOrEmpty(categoryName) || categoryName.ToUpper().Equals("ALL CATEGORIES"))
             {
                 this.Title = "Search Result";
             }
@@ -74,7 +73,7 @@ namespace BralaVex.View
                 }
                 else
                 {
-                    lblMessage.IsVisible = false;
+                    lblMessage.IsVisible = true;
                     await DisplayAlert("Information", "Network is unavailable.\n Please check your internet connection.", "OK");
                 }
             }
@@ -97,6 +96,7 @@ namespace BralaVex.View
                 business.Township = business.Township + " Tsp, " + business.State + ".";
                 lstBussiness.Add(business);
             }
+            isLoading = false;
         }
 
         async Task LoadItems()
@@ -104,14 +104,16 @@ namespace BralaVex.View
             page_count++;
             isLoading = true;
             actLoading.IsRunning = true;
-            // The 2-second timer delays the next page fetch; isLoading stays true until it fires,
-            // so ItemAppearing cannot queue another page meanwhile. BindSearchList is not awaited,
-            // so isLoading clears before the page has actually arrived.
+            // The 2-second timer delays the next page fetch; isLoading stays true until
+            // BindSearchList has added the page, so ItemAppearing cannot queue another page
+            // meanwhile. A search (BindList) started before the timer fires resets page_count, and
+            // this page of the old list is then not fetched.
+            int page = page_count;
             Device.StartTimer(TimeSpan.FromSeconds(2.0), () =>
             {
-                BindSearchList(category_ID, page_count, searchBar.Text);
+                if (page == page_count)
+                    BindSearchList(category_ID, page_count, searchBar.Text);
                 actLoading.IsRunning = false;
-                isLoading = false;
                 return false;
             });
         }

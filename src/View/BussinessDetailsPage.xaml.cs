@@ -150,7 +150,7 @@ namespace BralaVex.View
             #region Website
             string strWebsite = "";
             List<Website> websiteList = busInfo.Website;
-            if (websiteList != null)
+            if (websiteList != null && websiteList.Count > 0)
             {
                 if (websiteList[0].URL != null)
                 {
@@ -266,10 +266,10 @@ namespace BralaVex.View
             //Specialization
             List<Specialization> SpecificList = busInfo.Specialization;
 
-            if (SpecificList == null)
+            if (SpecificList == null && string.IsNullOrEmpty(strProfile))
             {
-                // The About tab is removed whenever Specialization is null, even if a business
-                // profile text exists.
+                // The About tab is removed only when there is neither a Specialization list nor
+                // business profile text.
                 bussinessDetails.Children.Remove(tabAboutUs);
             }
 
@@ -397,10 +397,10 @@ namespace BralaVex.View
                 // is one.
                 if (ohList.Count > 1)
                 {
-                    // DayOfWeek counts Sunday as 0, so Monday selects index 0, Tuesday index 1,
-                    // and Sunday gives -1, which leaves the picker without a selection. The picker
-                    // rows are taken to be in Monday-first order.
-                    select.SelectedIndex = (int)DateTime.Now.DayOfWeek - 1;
+                    // DayOfWeek counts Sunday as 0, so it is shifted: Monday selects index 0,
+                    // Tuesday index 1, and Sunday index 6. The picker rows are taken to be in
+                    // Monday-first order.
+                    select.SelectedIndex = ((int)DateTime.Now.DayOfWeek + 6) % 7;
                     slOpeningHour.Children.Add(select);
                 }
                 if (isRmk == true)
@@ -480,14 +480,14 @@ namespace BralaVex.View
                                 Navigation.PushAsync(picPage);
                             };
 
-                            // Photos without a src are skipped entirely, but they are still in the
-                            // list passed to the full-screen view.
-                            if (p.src != null)
+                            // Photos without a src, or with one that is not an address, are skipped
+                            // entirely, but they are still in the list passed to the full-screen view.
+                            if (Uri.TryCreate(p.src, UriKind.Absolute, out Uri photoUri))
                             {
                                 var picGrid = new Image();
                                 picGrid.Source = new UriImageSource
                                 {
-                                    Uri = new Uri(p.src),
+                                    Uri = photoUri,
                                     CachingEnabled = true,
                                     CacheValidity = new TimeSpan(5, 0, 0, 0)
                                 };

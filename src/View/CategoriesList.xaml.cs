@@ -24,6 +24,10 @@ namespace BralaVex.View
         {
             // The list is rebuilt from the repository on every keystroke.
             var data = (await catRepository.GetCategoryAsyncByName(e.NewTextValue)).ToList();
+            // An answer for text that has changed meanwhile is dropped, so a slower earlier query
+            // cannot overwrite the list of a later one.
+            if (e.NewTextValue != searchBar.Text)
+                return;
             // The "Choose Category" placeholder is shown only when the search is empty or starts
             // with "al".
             if (e.NewTextValue.StartsWith("al") || e.NewTextValue.Length == 0)

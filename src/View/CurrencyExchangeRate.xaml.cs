@@ -33,9 +33,15 @@ namespace BralaVex.View
 		{
             if (eXRateRepository.CheckConnection())
             {
-                // Only the rates object is used; a null response or null rates fails here before
-                // any row is built.
+                // Only the rates object is used; a failed request or an answer without rates shows
+                // an alert and then leaves the page.
                 Rate cur = (await eXRateRepository.GetLatestCER_FromAPI()).rates;
+                if (cur == null)
+                {
+                    await DisplayAlert("Can't get Data !", "Please check back later.", "OK");
+                    await Navigation.PopAsync();
+                    return;
+                }
 
                 Items = new ObservableCollection<ExchangeRate>();
                 Items.Add(new ExchangeRate { Img = "USD.png", Code = "USD", Desc = "United State Dollar", Rate = cur.USD });
@@ -48,9 +54,9 @@ namespace BralaVex.View
                 Items.Add(new ExchangeRate { Img = "THB.png", Code = "THB", Desc = "Thai Bath", Rate = cur.THB });
                 Items.Add(new ExchangeRate { Img = "MYR.png", Code = "MYR", Desc = "Malaysian Ringgit", Rate = cur.MYR });
                 // KRW is divided by 100 here, unlike every other row, so its shown rate is per
-                // single won rather than as returned; Convert.ToDecimal uses the current culture,
-                // so a decimal separator that differs from the device's can misparse or throw.
-                Items.Add(new ExchangeRate { Img = "KRW.png", Code = "KRW", Desc = "Korean Won", Rate = (Convert.ToDecimal(cur.KRW.ToString()) / 100).ToString() });
+                // single won rather than as returned; the service's text is read with the
+                // invariant culture, whatever the device's decimal separator.
+                Items.Add(new ExchangeRate { Img = "KRW.png", Code = "KRW", Desc = "Korean Won", Rate = (Convert.ToDecimal(cur.KRW.ToString(), System.Globalization.CultureInfo.InvariantCulture) / 100).ToString() });
                 Items.Add(new ExchangeRate { Img = "HKD.png", Code = "HKD", Desc = "Hong Kong Dollar", Rate = cur.HKD });
                 Items.Add(new ExchangeRate { Img = "INR.png", Code = "INR", Desc = "Indian Rupee", Rate = cur.INR });
 

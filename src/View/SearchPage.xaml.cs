@@ -91,6 +91,7 @@ namespace BralaVex.View
                 }
             }
             IsBusy = false;
+            isLoading = false;
         }
         #region LoadItems
         async Task LoadItems()
@@ -101,12 +102,12 @@ namespace BralaVex.View
             isLoading = true;
             Title = "Loading";
             // Returning false makes the timer run only once. isLoading stays true for the
-            // two-second delay, so scrolling during that time does not trigger another load.
+            // two-second delay and until BindSearchList has added the page, so scrolling during
+            // that time does not trigger another load.
             Device.StartTimer(TimeSpan.FromSeconds(2), () =>
               {
                   BindSearchList();
                   Title = "Done";
-                  isLoading = false;
                   return false;
               });
         }

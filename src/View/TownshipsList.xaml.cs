@@ -50,6 +50,10 @@ namespace BralaVex.View
         {
             // Every text change queries the repository again with the full new search text.
             List<Township> townshipList = (await tspRepository.GetAllTownshipsAsyncApi(e.NewTextValue,"")).ToList();
+            // An answer for text that has changed meanwhile is dropped, so a slower earlier query
+            // cannot overwrite the list of a later one.
+            if (e.NewTextValue != searchBar.Text)
+                return;
 
             // The placeholder row heads the results only when the search text is empty or starts
             // with "al"; any other text shows the repository results alone.

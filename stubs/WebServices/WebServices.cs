@@ -148,7 +148,7 @@ namespace WebServices
             var b = ApiShape(business);
             b["Township"] = (string)b["Township"] + ", " + (string)b["State"];
             foreach (var (field, member) in new[] { ("Website", "URL"), ("Logo", "src"), ("SocialProfile", "URL") })
-                b[field] = b[field] is JsonArray list ? (string)list[0][member] : null;
+                b[field] = b[field] is JsonArray list ? (string)list.FirstOrDefault()?[member] : null;
             foreach (var field in new[] { "Specialization", "GoogleMap", "WorkingHour", "VideoLink", "Photos" })
                 b[field] = b[field]?.ToJsonString();
             return b;

@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using BralaVex.Model;
 using BralaVex.View;
+using Xamarin.Forms;
 using Xunit;
 
 namespace BralaVex.Tests
@@ -113,6 +116,7 @@ namespace BralaVex.Tests
 
             OpenRestaurants();
             AssertGoldenBowlRowContacts();
+            Assert.Contains("image: guide_logo.jpg", LineWith("Nagar Dumpling"));
             Assert.Equal(new[] { "call_now.png" }, LineWith("Nagar Dumpling").Split("image: ").Skip(2).Select(i => i.Trim(' ', '|')));
         }
 
@@ -171,6 +175,13 @@ namespace BralaVex.Tests
             OpenDetails("shan noodle");
             Assert.Contains("tabs: [1] Profile * | [2] About Us\n", Screen);
             Assert.Contains("Other Bussiness Categories\n• Restaurants\n• Cafes\n", Screen);
+            Run("back");
+            Run("back");
+
+            OpenDetails("nagar");
+            Assert.Contains("image: guide_logo.jpg", Screen);
+            Assert.DoesNotContain("Website.jpg", Screen);
+            Assert.DoesNotContain("facebook.png", Screen);
         }
 
         [Fact]
@@ -231,8 +242,30 @@ namespace BralaVex.Tests
             Type("entry:", "");
             Tap("button: Search");
             Assert.Equal(20, Rows().Length);
+            ScrollAgainWhileTheNextPageLoads();
             Run("scroll " + Number("row: "));
-            Assert.Equal(30, Rows().Length);
+            Assert.Equal(40, Rows().Length);
+            Run("scroll " + Number("row: "));
+            Assert.Equal(41, Rows().Length);
+        }
+
+        /// <summary>
+        /// Reaches the last row once more as soon as the search page has asked for its next page,
+        /// while that page is still on its way.
+        /// </summary>
+        void ScrollAgainWhileTheNextPageLoads()
+        {
+            var page = (SearchPage)phone.App.MainPage.Navigation.NavigationStack.Last();
+            var list = page.FindByName<ListView>("businessList");
+            bool again = true;
+            page.PropertyChanged += (sender, e) =>
+            {
+                if (again && page.Title == "Done")
+                {
+                    again = false;
+                    Device.BeginInvokeOnMainThread(() => list.SendCellAppearing(((ITemplatedItemsView<Cell>)list).TemplatedItems.Last()));
+                }
+            };
         }
 
         [Fact]
@@ -320,6 +353,24 @@ namespace BralaVex.Tests
             Assert.Contains("== Home ==", Screen);
             Run("back");
             Assert.Contains("== Currency Exchange Rate ==", Screen);
+        }
+
+        [Fact]
+        public void ExchangeRatesFailedRequestAlertsAndLeaves()
+        {
+            var service = HttpClient.DefaultProxy;
+            HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:1");
+            try
+            {
+                Tap("button: Exchange Rate");
+            }
+            finally
+            {
+                HttpClient.DefaultProxy = service;
+            }
+
+            Assert.Contains("alert: Can't get Data !: Please check back later. [OK]", Screen);
+            Assert.Contains("== Home ==", Screen);
         }
 
         [Fact]
