@@ -47,7 +47,7 @@ namespace BralaVex.Repositories
                 if (instance == null)
                 {
                     // Instance throws until Initialize has been called at least once.
-                    throw new Exception("You must call Initialize before retrieving the singleton for the PersonRepository.");
+                    throw new Exception("You must call Initialize before retrieving the singleton for the BaseRepository.");
                 }
 
                 return instance;

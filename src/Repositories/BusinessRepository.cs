@@ -129,7 +129,7 @@ namespace BralaVex.Repositories
             {
 				// A null category becomes "" so the pattern is "%%", which matches any ID.
 				categoryID = categoryID == null ? "" : categoryID.ToUpper();
-                string rawquaryText = "SELECT B.Business_ID, B.Name, B.Address, B.Logo, B.Phones, B.Points, T.Name || ', ' || D.Name AS Township, " +
+                string rawqueryText = "SELECT B.Business_ID, B.Name, B.Address, B.Logo, B.Phones, B.Points, T.Name || ', ' || D.Name AS Township, " +
                                                         " C.Name AS CatName, C.Name_Myanmar AS CatNameMyanmar, C.Name_Myanmar3 AS CatNameMyanmar3," +
                                                         "B.Website,B.Emails,B.SocialProfile,B.GoogleMap " +
                                                         " FROM Businesses B " +
@@ -142,7 +142,7 @@ namespace BralaVex.Repositories
                                                         " ORDER BY B.Points DESC, B.Name ASC ";
 
                 var selectResult = (await conn.QueryAsync<BusinessesDTO>(
-                                                       rawquaryText, "%" + categoryID + "%", "%" + name + "%", "%" + name + "%")).Skip(itemCountPerPage * pageCount).Take(itemCountPerPage).ToList();
+                                                       rawqueryText, "%" + categoryID + "%", "%" + name + "%", "%" + name + "%")).Skip(itemCountPerPage * pageCount).Take(itemCountPerPage).ToList();
 
                 if (selectResult.ToList().Count == 0)
                 {
@@ -179,7 +179,7 @@ namespace BralaVex.Repositories
                     }
                 }
 
-                string rawquaryText = "SELECT DISTINCT B.Business_ID, B.Name, B.Name_Myanmar, B.Name_Myanmar3, B.Address, B.Logo, B.Phones, B.Points, T.Name || ', ' || D.Name as Township , " +
+                string rawqueryText = "SELECT DISTINCT B.Business_ID, B.Name, B.Name_Myanmar, B.Name_Myanmar3, B.Address, B.Logo, B.Phones, B.Points, T.Name || ', ' || D.Name as Township , " +
                                                         " C.Name AS CatName, C.Name_Myanmar AS CatNameMyanmar, C.Name_Myanmar3 AS CatNameMyanmar3,B.Website,B.Emails,B.SocialProfile,B.GoogleMap " +
                                                         " FROM Businesses B " +
                                                         " INNER JOIN Townships T ON B.Township_ID = T.Township_ID " +
@@ -192,7 +192,7 @@ namespace BralaVex.Repositories
                                                         " ORDER BY B.Points DESC, B.Name ASC ";
 
                 var selectResult = (await conn.QueryAsync<BusinessesDTO>(
-                                                       rawquaryText, "%" + categoryID + "%", "%" + name + "%", "%" + name + "%", "%" + townshipID + "%")).Skip(itemCountPerPage * pageCount).Take(itemCountPerPage).ToList();
+                                                       rawqueryText, "%" + categoryID + "%", "%" + name + "%", "%" + name + "%", "%" + townshipID + "%")).Skip(itemCountPerPage * pageCount).Take(itemCountPerPage).ToList();
 
                 if (selectResult.ToList().Count == 0)
                 {
@@ -223,17 +223,17 @@ namespace BralaVex.Repositories
                                                     " INNER JOIN Townships T ON B.Township_ID = T.Township_ID " +
                                                     " WHERE B.Business_ID=" + bussinessID.ToString() + "";
 
-                var listTodo = await conn.QueryAsync<Businesses>(
+                var businesses = await conn.QueryAsync<Businesses>(
                    rawqueryText);
 
-                if (listTodo.Count == 0)
+                if (businesses.Count == 0)
                 {
                     busInfo = new Businesses();
                     return busInfo;
                 }
                 else
                 {
-                    busInfo = listTodo.First();
+                    busInfo = businesses.First();
                     return busInfo;
                 }
             }
@@ -259,15 +259,15 @@ namespace BralaVex.Repositories
                                                 + " FROM BusinessCategory BC INNER JOIN Categories C ON BC.Category_ID = C.Category_ID "
                                                 + " WHERE BC.Business_ID = " + bussinessID.ToString() + "";
 
-                var listToDo = await conn.QueryAsync<Categories>(rawqueryText);
-                if (listToDo.ToList().Count == 0)
+                var categories = await conn.QueryAsync<Categories>(rawqueryText);
+                if (categories.ToList().Count == 0)
                 {
                     catList.Add(new Categories());
                     return catList;
                 }
                 else
                 {
-                    catList = listToDo.ToList();
+                    catList = categories.ToList();
                     return catList;
                 }
             }
@@ -292,15 +292,15 @@ namespace BralaVex.Repositories
                 string rawqueryText = "SELECT C.*"
                                                 + " FROM BusinessCategory BC INNER JOIN Categories C ON BC.Category_ID = C.Category_ID "
                                                 + " WHERE BC.Main=1 AND BC.Business_ID = " + bussinessID.ToString() + "";
-                var listToDo = await conn.QueryAsync<Categories>(rawqueryText);
-                if (listToDo.ToList().Count == 0)
+                var categories = await conn.QueryAsync<Categories>(rawqueryText);
+                if (categories.ToList().Count == 0)
                 {
                     catInfo = new Categories();
                     return catInfo;
                 }
                 else
                 {
-                    catInfo = listToDo.FirstOrDefault();
+                    catInfo = categories.FirstOrDefault();
                     return catInfo;
                 }
             }

@@ -39,12 +39,10 @@ namespace BralaVex.Repositories
                 // An empty CatName asks the service for every category.
                 var response = await client.GetStringAsync(string.Format(UrlCat, ""));
 
-                Categories c = new Categories();
-
                 IEnumerable<API_Category> categories = JsonConvert.DeserializeObject<IEnumerable<API_Category>>(response);
                 foreach (var cat in categories)
                 {
-                    c = new Categories();
+                    Categories c = new Categories();
                     c.Category_ID = cat.cat_guid;
                     c.Name = cat.cat_name;
                     c.Name_Myanmar = cat.cat_name_mm;
@@ -88,8 +86,7 @@ namespace BralaVex.Repositories
         {
             try
             {
-                Categories getdata = new Categories();
-                getdata = await conn.Table<Categories>().Where(c => c.Category_ID == item.Category_ID).FirstOrDefaultAsync();
+                Categories getdata = await conn.Table<Categories>().Where(c => c.Category_ID == item.Category_ID).FirstOrDefaultAsync();
 
 
                 if (getdata != null)
@@ -145,8 +142,7 @@ namespace BralaVex.Repositories
         {
             try
             {
-                Categories getdata = new Categories();
-                getdata = await conn.Table<Categories>().Where(c => c.Category_ID == item.Category_ID).FirstOrDefaultAsync();
+                Categories getdata = await conn.Table<Categories>().Where(c => c.Category_ID == item.Category_ID).FirstOrDefaultAsync();
                 if (getdata != null)
                 {
                     if (getdata.Category_ID == item.Category_ID)
@@ -212,8 +208,7 @@ namespace BralaVex.Repositories
         {
             try
             {
-                Categories category = new Categories();
-                category =
+                Categories category =
                 await conn.Table<Categories>().Where(b => b.Category_ID == catID)
                 .FirstOrDefaultAsync();
                 // An unknown catID gives a null row here, so the exception path sets StatusMessage

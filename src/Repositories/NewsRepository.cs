@@ -41,8 +41,7 @@ namespace BralaVex.Repositories
             {
                 HttpClient httpClient = CreateHttpClient();
                 int skip = itemCountPerPage * pageNo;
-                int take = itemCountPerPage;
-				string content = await httpClient.GetStringAsync(string.Format(Url, skip.ToString(), take.ToString()));
+				string content = await httpClient.GetStringAsync(string.Format(Url, skip.ToString(), itemCountPerPage.ToString()));
                 return JsonConvert.DeserializeObject<IEnumerable<NewsList>>(content);
             }
             else
@@ -60,8 +59,7 @@ namespace BralaVex.Repositories
             {
                 HttpClient httpClient = CreateHttpClient();
                 int numOfSkip = itemCountPerPage * pageNo;
-                int numOfTake = itemCountPerPage;
-				string content = await httpClient.GetStringAsync(string.Format(Url_ByCatId, cat_Id, numOfSkip.ToString(), numOfTake.ToString()));
+				string content = await httpClient.GetStringAsync(string.Format(Url_ByCatId, cat_Id, numOfSkip.ToString(), itemCountPerPage.ToString()));
                 return JsonConvert.DeserializeObject<IEnumerable<NewsList>>(content);
             }
             else
