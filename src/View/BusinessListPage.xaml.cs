@@ -122,9 +122,9 @@ namespace BralaVex.View
         {
             // Only the first comma-separated number is dialled, with dashes removed. Example:
             // "09-123, 09-456" dials "09123".
-            string x = ((BusinessApiDTO)((Image)sender).BindingContext).Phones.Split(',')[0].Trim();
-            x = x.Replace("-", "");
-            Device.OpenUri(new Uri(string.Format("tel:{0}", x)));
+            string phone = ((BusinessApiDTO)((Image)sender).BindingContext).Phones.Split(',')[0].Trim();
+            phone = phone.Replace("-", "");
+            Device.OpenUri(new Uri(string.Format("tel:{0}", phone)));
         }
 
 
@@ -156,9 +156,9 @@ namespace BralaVex.View
         {
             if (e.SelectedItem != null)
             {
-                var lstPage = new BussinessDetailsPage((BusinessApiDTO)e.SelectedItem, this.Title);
+                var detailsPage = new BussinessDetailsPage((BusinessApiDTO)e.SelectedItem, this.Title);
                 ((ListView)sender).SelectedItem = null;
-                Navigation.PushAsync(lstPage);
+                Navigation.PushAsync(detailsPage);
             }
         }
 
@@ -170,7 +170,7 @@ namespace BralaVex.View
             {
                 if (websites != null)
                 {
-                    webUrl = websites[0].URL.Trim().ToString();
+                    webUrl = websites[0].URL.Trim();
                     webUrl = webUrl.Replace("https://", "").Replace("http://", "");
                     webUrl = webUrl.Split(',')[0];
                 }
@@ -206,7 +206,7 @@ namespace BralaVex.View
             {
                 if (params_facebook != null)
                 {
-                    url_fb = params_facebook[0].URL.Trim().ToString();
+                    url_fb = params_facebook[0].URL.Trim();
                     url_fb = url_fb.Replace("https://", "").Replace("http://", "");
                     // A second pass removes "https:"/"http:" left without slashes after the first
                     // replace.

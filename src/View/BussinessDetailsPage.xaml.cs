@@ -264,19 +264,19 @@ namespace BralaVex.View
             }
 
             //Specialization
-            List<Specialization> SpecificList = busInfo.Specialization;
+            List<Specialization> specializationList = busInfo.Specialization;
 
-            if (SpecificList == null && string.IsNullOrEmpty(strProfile))
+            if (specializationList == null && string.IsNullOrEmpty(strProfile))
             {
                 // The About tab is removed only when there is neither a Specialization list nor
                 // business profile text.
                 bussinessDetails.Children.Remove(tabAboutUs);
             }
 
-            if (SpecificList != null)
+            if (specializationList != null)
             {
                 strProfile += "<h3>Product / Service</h3>";
-                foreach (Specialization item in SpecificList)
+                foreach (Specialization item in specializationList)
                 {
                     strProfile += "<p class=\"mmzg\">" + WebUtility.HtmlEncode(WebUtility.HtmlDecode(item.Value)) + "</p>";
                 }
@@ -417,7 +417,7 @@ namespace BralaVex.View
             if (CrossConnectivity.Current.IsConnected == true)
             {
                 var youTubeLink = busInfo.VideoLink;
-                var youtubeUrl = "";
+                var videoId = "";
                 List<Photo> photoList = busInfo.Photos;
                 
                 // The gallery tab is removed only while online. Offline it stays and shows lblMsg
@@ -433,13 +433,13 @@ namespace BralaVex.View
                     if (youTubeLink[0].Type == "youtube")
                     {
                         youUrl = youTubeLink[0].Url;
-                        youtubeUrl = youTubeLink[0].Url;
-                        youtubeUrl = youtubeUrl.Replace("https://www.youtube.com/watch?v=", "");
-                        youtubeUrl = youtubeUrl.Replace("&feature=youtu.be", "");
+                        videoId = youTubeLink[0].Url;
+                        videoId = videoId.Replace("https://www.youtube.com/watch?v=", "");
+                        videoId = videoId.Replace("&feature=youtu.be", "");
 
-                        string youTumUrl = "https://img.youtube.com/vi/" + youtubeUrl + "/0.jpg";
+                        string thumbnailUrl = "https://img.youtube.com/vi/" + videoId + "/0.jpg";
 
-                        var youtube = new Image() { Source = youTumUrl, Aspect = Aspect.Fill };
+                        var youtube = new Image() { Source = thumbnailUrl, Aspect = Aspect.Fill };
                         youtube.GestureRecognizers.Add(new TapGestureRecognizer()
                         {
                             Command = new Command(() =>
@@ -484,23 +484,23 @@ namespace BralaVex.View
                             // entirely, but they are still in the list passed to the full-screen view.
                             if (Uri.TryCreate(p.src, UriKind.Absolute, out Uri photoUri))
                             {
-                                var picGrid = new Image();
-                                picGrid.Source = new UriImageSource
+                                var photoImage = new Image();
+                                photoImage.Source = new UriImageSource
                                 {
                                     Uri = photoUri,
                                     CachingEnabled = true,
                                     CacheValidity = new TimeSpan(5, 0, 0, 0)
                                 };
-                                picGrid.Aspect = Aspect.AspectFit;
-                                picGrid.VerticalOptions = LayoutOptions.FillAndExpand;
-                                picGrid.HorizontalOptions = LayoutOptions.FillAndExpand;
-                                picGrid.WidthRequest = 150;
-                                picGrid.HeightRequest = 200;
-                                picGrid.GestureRecognizers.Add(tgr);
+                                photoImage.Aspect = Aspect.AspectFit;
+                                photoImage.VerticalOptions = LayoutOptions.FillAndExpand;
+                                photoImage.HorizontalOptions = LayoutOptions.FillAndExpand;
+                                photoImage.WidthRequest = 150;
+                                photoImage.HeightRequest = 200;
+                                photoImage.GestureRecognizers.Add(tgr);
 
                                 // The pinch container wraps each image so it can be zoomed in
                                 // place inside the horizontal strip.
-                                var pinchContainer = new PinchToZoomContainer() { Content = picGrid };
+                                var pinchContainer = new PinchToZoomContainer() { Content = photoImage };
                                 slPhoto.Children.Add(pinchContainer);
                             }
                         }
@@ -518,13 +518,13 @@ namespace BralaVex.View
             }
             #endregion
         }
-        #region Yotube
+        #region YouTube
         public void PhoneCall(string ph)
         {
             // Dashes are removed again here because PhoneCall receives the raw entry, not the
             // label text. Surrounding spaces are trimmed as well.
-            string NumberOnly = (ph.Trim().Replace("-", ""));
-            Device.OpenUri(new Uri(string.Format("tel:{0}", NumberOnly)));
+            string numberOnly = ph.Trim().Replace("-", "");
+            Device.OpenUri(new Uri(string.Format("tel:{0}", numberOnly)));
         }
 
         /// <summary>
@@ -574,9 +574,9 @@ namespace BralaVex.View
                 // reported in an alert instead of being thrown.
                 await CrossShare.Current.OpenBrowser(youtubeUrl);
             }
-            catch (Exception eee)
+            catch (Exception ex)
             {
-                await DisplayAlert("Error", eee.Message, "OK");
+                await DisplayAlert("Error", ex.Message, "OK");
             }
         }
         #endregion

@@ -11,7 +11,7 @@ namespace BralaVex.View
 	{
 
 		public ObservableCollection<ExchangeRate> Items{get;set;}
-		ExchangeRateRepository eXRateRepository=new ExchangeRateRepository();
+		ExchangeRateRepository exchangeRateRepository=new ExchangeRateRepository();
 		public CurrencyExchangeRate()
 		{
 			InitializeComponent();
@@ -31,11 +31,11 @@ namespace BralaVex.View
         /// </summary>
         public async void GetAndBind_CXR()
 		{
-            if (eXRateRepository.CheckConnection())
+            if (exchangeRateRepository.CheckConnection())
             {
                 // Only the rates object is used; a failed request or an answer without rates shows
                 // an alert and then leaves the page.
-                Rate cur = (await eXRateRepository.GetLatestCER_FromAPI()).rates;
+                Rate cur = (await exchangeRateRepository.GetLatestCER_FromAPI()).rates;
                 if (cur == null)
                 {
                     await DisplayAlert("Can't get Data !", "Please check back later.", "OK");
@@ -74,8 +74,7 @@ namespace BralaVex.View
 		}
         void goToHomePage()
         {
-            var Hompage = new HomePage();
-            Navigation.PushAsync(Hompage);
+            Navigation.PushAsync(new HomePage());
         }
 	}
 }

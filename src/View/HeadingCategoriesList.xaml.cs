@@ -14,7 +14,6 @@ namespace BralaVex.View
         ObservableCollection<Heading> _allCats = new ObservableCollection<Heading>();
         ObservableCollection<Heading> _expandedHeading = new ObservableCollection<Heading>();
         CategoryRepository catRepository = new CategoryRepository();
-        Categories ctg = new Categories();
 
         public HeadingCategoriesList()
         {
@@ -32,18 +31,18 @@ namespace BralaVex.View
 
 
             _allCats = new ObservableCollection<Heading>();
-            foreach (var hnstring in headingList)
+            foreach (var headingTitle in headingList)
             {
-                var groupCatLists = catList.Where(c => c.Heading.Equals(hnstring)).ToList();
-                var headingnavitem = new Heading(hnstring, false) { CatCount = groupCatLists.Count };
+                var groupCatLists = catList.Where(c => c.Heading.Equals(headingTitle)).ToList();
+                var heading = new Heading(headingTitle, false) { CatCount = groupCatLists.Count };
                 foreach (var item in groupCatLists)
                 {
                     // Name is changed in place, so BusinessListPage receives the combined "English
                     // (Myanmar)" text as the category name.
                     item.Name = item.Name + " (" + item.Name_Myanmar3 + ")";
-                    headingnavitem.Add(item);
+                    heading.Add(item);
                 }
-                _allCats.Add(headingnavitem);
+                _allCats.Add(heading);
             }
             // The list is first shown three seconds after loading completes; every heading starts
             // collapsed.
@@ -57,8 +56,8 @@ namespace BralaVex.View
             // looked up there; both lists hold one entry per heading in the same order, so the
             // index also addresses _allCats. A label without a Heading context gives -1 and the
             // indexer throws.
-            var heading = _expandedHeading.IndexOf((sender as Label).BindingContext as Heading);
-            _allCats[heading].Expanded = !_allCats[heading].Expanded;
+            var index = _expandedHeading.IndexOf((sender as Label).BindingContext as Heading);
+            _allCats[index].Expanded = !_allCats[index].Expanded;
             UpdateListContent();
         }
 
@@ -75,8 +74,7 @@ namespace BralaVex.View
                 {
                     foreach (var subItem in headingItem)
                     {
-                        ctg = subItem;
-                        newHeading.Add(ctg);
+                        newHeading.Add(subItem);
                     }
                 }
                 _expandedHeading.Add(newHeading);

@@ -15,11 +15,11 @@ namespace BralaVex.View
         public ImageFSView (Photo sPhoto, List<Photo> phoList)
         {
         	InitializeComponent ();
-            double dh=App.DisplayScreenHeight;
+            double screenHeight=App.DisplayScreenHeight;
             
             // Main image and thumbnail strip split the screen height 75/25, e.g. a height of 800
             // gives 600 and 200.
-            bImg.HeightRequest = dh * 0.75;
+            bImg.HeightRequest = screenHeight * 0.75;
             bImg.Aspect = Aspect.AspectFit;
             // sPhoto.src must be a non-null absolute URI once trimmed, or the constructor throws
             // before the page is shown.
@@ -29,7 +29,7 @@ namespace BralaVex.View
                 CachingEnabled = true,
                 CacheValidity = new TimeSpan(5, 0, 0, 0)
             };
-            slImage.HeightRequest = dh * 0.25;
+            slImage.HeightRequest = screenHeight * 0.25;
             if(phoList != null)
             {
                 foreach (Photo p in phoList)
@@ -37,8 +37,8 @@ namespace BralaVex.View
                     // Photos without a src are skipped so a missing link does not throw on Trim.
                     if (p.src != null)
                     {
-                        var grid = new Image();
-                        grid.Source = new UriImageSource
+                        var thumbnail = new Image();
+                        thumbnail.Source = new UriImageSource
                         {
                             Uri = new Uri(p.src.Trim()),
                             CachingEnabled = true,
@@ -56,12 +56,12 @@ namespace BralaVex.View
                                 CacheValidity = new TimeSpan(5, 0, 0, 0)
                             };
                         };
-                        grid.VerticalOptions = LayoutOptions.FillAndExpand;
-                        grid.GestureRecognizers.Add(tapGestureRecognizer);
+                        thumbnail.VerticalOptions = LayoutOptions.FillAndExpand;
+                        thumbnail.GestureRecognizers.Add(tapGestureRecognizer);
                         // Every thumbnail is wrapped in its own zoom container, the same as the
                         // main image.
-                        var pin = new PinchToZoomContainer { Content = grid };
-                        slImage.Children.Add(pin);
+                        var pinchContainer = new PinchToZoomContainer { Content = thumbnail };
+                        slImage.Children.Add(pinchContainer);
                     }
                 }
             }

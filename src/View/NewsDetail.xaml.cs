@@ -113,12 +113,7 @@ namespace BralaVex.View
         private async void OnButtonClicked(object sender, EventArgs e)
         {
             var button = (Button)sender;
-            var id = button.CommandParameter;
-            string name = button.Text;
-
-            NewsByCategory newsByCategory = new NewsByCategory(id.ToString(), name);
-
-            await Navigation.PushAsync(newsByCategory);
+            await Navigation.PushAsync(new NewsByCategory(button.CommandParameter.ToString(), button.Text));
         }
 
        private void Handle_Navigating(object sender, WebNavigatingEventArgs e)

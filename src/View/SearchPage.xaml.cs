@@ -130,14 +130,14 @@ namespace BralaVex.View
             {
                 if (webSiteList != null)
                 {
-                    website = webSiteList[0].URL.Trim().ToString();
+                    website = webSiteList[0].URL.Trim();
                     website = website.Replace("https://", "").Replace("http://", "");
                     website = website.Split(',')[0];
                 }
 
                 Device.OpenUri(new Uri("http://" + website));
             }
-            catch (Exception ex1)
+            catch (Exception)
             { }
         }
         void OnTapGestureRecognizerTappedEmail(object sender, System.EventArgs e)
@@ -146,11 +146,11 @@ namespace BralaVex.View
             email = email.Split(',')[0];
             try
             {
-                String addressto = string.Empty;
-                String subjecto = string.Empty;
-                Device.OpenUri(new Uri(string.Format("mailto:{0}?subject={1}&body={2}", email, addressto, subjecto)));
+                String subject = string.Empty;
+                String body = string.Empty;
+                Device.OpenUri(new Uri(string.Format("mailto:{0}?subject={1}&body={2}", email, subject, body)));
             }
-            catch (Exception ex1)
+            catch (Exception)
             { }
         }
         void OnTapGestureRecognizerTappedFacebook(object sender, EventArgs e)
@@ -161,14 +161,14 @@ namespace BralaVex.View
             {
                 if (sSocialList != null)
                 {
-                    sSocial = sSocialList[0].URL.Trim().ToString();
+                    sSocial = sSocialList[0].URL.Trim();
                     sSocial = sSocial.Replace("https://", "").Replace("http://", "");
                     sSocial = sSocial.Split(',')[0].Replace("https:", "").Replace("http:", "");
                 }
 
                 Device.OpenUri(new Uri("http://" + sSocial));
             }
-            catch (Exception ex1)
+            catch (Exception)
             { }
         }
 
@@ -176,10 +176,9 @@ namespace BralaVex.View
         {
             if (e.SelectedItem != null)
             {
-                BusinessApiDTO ent = (BusinessApiDTO)e.SelectedItem;
-                var vm = new BussinessDetailsPage(ent, Title);
+                var detailsPage = new BussinessDetailsPage((BusinessApiDTO)e.SelectedItem, Title);
                 ((ListView)sender).SelectedItem = null;
-                Navigation.PushAsync(vm);
+                Navigation.PushAsync(detailsPage);
             }
         }
     }
