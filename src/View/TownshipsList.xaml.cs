@@ -32,9 +32,9 @@ namespace BralaVex.View
 
         async void BindTownshipList()
         {
-            List<Township> townshipList = (await tspRepository.GetAllTownshipsAsyncApi("","")).ToList();
+            List<Township> townships = (await tspRepository.GetAllTownshipsAsyncApi("","")).ToList();
             // The placeholder goes at index 0, so it is always the first row of the initial list.
-            townshipList.Insert(0, new Township()
+            townships.Insert(0, new Township()
             {
                 Township_ID = "0",
                 Name = "Choose Township",
@@ -42,14 +42,14 @@ namespace BralaVex.View
                 Name_Myanmar3 = ""
             });
 
-            this.townshipList.ItemsSource = townshipList;
+            this.townshipList.ItemsSource = townships;
         }
 
 
         private async void searchTownship_TextChanged(object sender, TextChangedEventArgs e)
         {
             // Every text change queries the repository again with the full new search text.
-            List<Township> townshipList = (await tspRepository.GetAllTownshipsAsyncApi(e.NewTextValue,"")).ToList();
+            List<Township> townships = (await tspRepository.GetAllTownshipsAsyncApi(e.NewTextValue,"")).ToList();
             // An answer for text that has changed meanwhile is dropped, so a slower earlier query
             // cannot overwrite the list of a later one.
             if (e.NewTextValue != searchBar.Text)
@@ -59,7 +59,7 @@ namespace BralaVex.View
             // with "al"; any other text shows the repository results alone.
             if (e.NewTextValue.StartsWith("al") || e.NewTextValue.Length==0)
             {
-                townshipList.Insert(0, new Township()
+                townships.Insert(0, new Township()
                 {
                     Township_ID = "0",
                     Name = "Choose Township",
@@ -68,7 +68,7 @@ namespace BralaVex.View
                 });
             }
 
-            this.townshipList.ItemsSource = townshipList;
+            this.townshipList.ItemsSource = townships;
         }
 
         private void townshipList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
